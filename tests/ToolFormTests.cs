@@ -26,7 +26,7 @@ namespace Library
 public class ToolFormTests {
 	static string dir = AppDomain.CurrentDomain.BaseDirectory + "/";
 
-	static string Error(Action a_call) { return( Assert.ThrowsAny<Exception>( () => a_call() ).Message ); }
+	static string Error(Action a_call) { return( Assert.ThrowsAny<Exception>( a_call ).Message ); }
 
 	[Fact]
 	public void GetInfoXMLGivesVersionCommentAndInfo() {
