@@ -45,6 +45,7 @@ public class ToolFormLoad {
 						ret_info["VNum"] = num;
 						ret_info["Comment"] = cmt;
 						ret_info.Import( info );
+						((ToolForm) obj).Close();
 						}
 					catch (Exception e) { err = "Cannot make class \"" + a_name + "\" {" + e.GetBaseException().Message + "}"; }
 					}

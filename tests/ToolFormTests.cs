@@ -7,7 +7,10 @@ namespace Probe
 {
 // The tool the tests load: this assembly, Probe.DLL, holds class Probe.Probe.
 public class Probe : ToolForm {
+	public static Probe Made;
+
 	public Probe() {
+		Made = this;
 		VNum = "1.2";
 		Comment = "Probe";
 		Info["Comment"] = "A < B & C";
@@ -31,6 +34,7 @@ public class ToolFormTests {
 	[Fact]
 	public void GetInfoXMLGivesVersionCommentAndInfo() {
 		Assert.Equal( "<Packet><Item Name=\"VNum\">1.2</Item><Item Name=\"Comment\">A &lt; B &amp; C</Item><Item Name=\"Kind\">test</Item></Packet>", ToolFormLoad.GetInfoXML( dir, "Probe" ) );
+		Assert.True( Probe.Probe.Made.IsDisposed );
 		}
 	[Fact]
 	public void InvokeShowsToolWithModeAndDataBank() {
