@@ -3,14 +3,11 @@ using System.Windows.Forms;
 
 using System.Reflection;
 
-using Library;
-
 namespace Library
 {
 public class ToolFormLoad {
 	public static string GetInfoXML(string a_dir, string a_name) {
-		Packet pkt = GetInfo( a_dir, a_name );
-		return( pkt.MarkupOut(false) );
+		return( GetInfo( a_dir, a_name ).MarkupOut(false) );
 		}
 	public static Packet GetInfo(string a_dir, string a_name) {
 		Packet ret_info = new Packet();
@@ -102,15 +99,9 @@ public class ToolFormLoad {
 						if (f_action != null) fi_act.SetValue( obj, f_action );
 						try {
 							// The order must match the DoForm parameters.
-							Object[] work_parms = new Object[5];
-							work_parms[0] = the_parent;
-							work_parms[1] = the_mode;
-							work_parms[2] = data_bank;
-							work_parms[3] = init_parent;
-							work_parms[4] = proxy_setup;
 							// The base DoForm returns Abort, so a tool that does not override it
 							// yields Abort.
-							ret_val = (DialogResult) mi.Invoke( obj, work_parms );
+							ret_val = (DialogResult) mi.Invoke( obj, new Object[] { the_parent, the_mode, data_bank, init_parent, proxy_setup } );
 							}
 						catch (Exception e) { err = "Error in class \"" + a_name + "\" (" + fi_cmt.GetValue(obj) + " Version " + fi_num.GetValue(obj) + ") {" + e.GetBaseException().Message + "}"; }
 						finally { ((ToolForm) obj).Close(); }
